@@ -1,0 +1,112 @@
+using System.Runtime.CompilerServices;
+using System.Collections.Generic;
+using Microsoft.Graph;
+using DocumentFormat.OpenXml.Office2016.Excel;
+
+namespace AlveNix.Shared
+{
+    /// <summary>
+    /// Holds the user's To Do and Planner tasks in one list. Loaded makes the load run at most once
+    /// per instance.
+    /// </summary>
+    public class ZenleRenActionItems
+    {
+        public bool Loaded { get; set; }
+        public bool Dirty { get; set; }
+        public List<ZenleRenTask> ActionItems { get; set; }
+        public ZenleRenActionItems()
+        {
+            this.Loaded = false;
+            this.Dirty = false;
+            this.ActionItems = new List<ZenleRenTask>();
+        }
+        public async Task LoadItemsAsync(GraphServiceClient graphClient)
+        {
+            // Once a load has succeeded, later calls return without contacting the service, so the
+            // list is neither refreshed nor duplicated.
+            if (!this.Loaded)
+            {
+
+                List<TodoTaskList> taskLists = new List<TodoTaskList>();
+
+                System.Console.WriteLine("Getting TODOTasks");
+                // Top(200) sets the page size, and the page iterator fetches the following pages.
+                var TaskListresult = await graphClient.Me.Todo.Lists.Request().Top(200).GetAsync();
+                var Listpageiterator = PageIterator<TodoTaskList>
+                    .CreatePageIterator(
+                    graphClient,
+                    TaskListresult,
+                    (t) =>
+                    {
+                        taskLists.Add(t);
+                        return true;
+                    });
+
+                await Listpageiterator.IterateAsync();
+                foreach (TodoTaskList tl in TaskListresult)
+                {
+                    var TaskResult = await graphClient.Me.Todo.Lists[tl.Id].Tasks.Request().Top(200).GetAsync();
+                    var TaskpageIterator = PageIterator<TodoTask>
+                        .CreatePageIterator(
+                        graphClient,
+                        TaskResult,
+                        (t) =>
+                        {
+                            // Each To Do task keeps the list it came from, because its update
+                            // requests use that list's id in the path.
+                            this.ActionItems.Add(new ZenleRenTask(t, tl));
+                            return true;
+                        });
+
+                    await TaskpageIterator.IterateAsync();
+                }
+                var plannerTasksResult = await graphClient.Me.Planner.Tasks.Request().Top(200).GetAsync();
+
+                var plannerTaskspageIterator = PageIterator<PlannerTask>
+                       .CreatePageIterator(
+                       graphClient,
+                       plannerTasksResult,
+                       (p) =>
+                       {
+                           this.ActionItems.Add(new ZenleRenTask(p));
+                           return true;
+                       });
+
+
+                await plannerTaskspageIterator.IterateAsync();
+
+                // Loaded is set only after all three fetches succeed. If one throws, Loaded stays
+                // false and a later call appends to the items already added.
+                this.Loaded = true;
+            }
+            return;
+        }
+
+#nullable enable
+
+
+        // Method to Complete Task
+        public async Task CompleteItemAsync(GraphServiceClient graphServiceClient, ZenleRenTask task)
+        {
+            switch (task.type)
+            {
+                case "PlannerTask":
+                    break;
+                case "TodoTask":
+                    break;
+            }
+            // Removing and re-adding moves the task to the end of the list. If the update throws,
+            // the task stays out of the list.
+            this.ActionItems.Remove(task);
+            await task.CompleteTaskAsync(graphServiceClient);
+            this.ActionItems.Add(task);
+        }
+        // Method to UnComplete Task
+        public async Task UnCompleteItemAsync(GraphServiceClient graphServiceClient, ZenleRenTask task)
+        {
+            this.ActionItems.Remove(task);
+            await task.UnCompleteAsync(graphServiceClient);
+            this.ActionItems.Add(task);
+        }
+    }
+}
