@@ -6,6 +6,7 @@ using System.Linq;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
 using Syncfusion.Blazor.Kanban;
 using Task = System.Threading.Tasks.Task;
 
@@ -19,7 +20,7 @@ namespace AlveNix.Pages
         [Parameter] public string? ProjectId { get; set; }
         public string? ProjectName { get; set; }
         public bool ready { get; set; }
-        public IPlannerPlanBucketsCollectionPage buckets { get; set; }
+        public List<PlannerBucket> buckets { get; set; }
 
         /// <summary>
         /// Card model for the board; Status carries the bucket name, not a progress value.
@@ -126,18 +127,15 @@ namespace AlveNix.Pages
             // ProjectId comes from the route, so the three requests all target the plan named in
             // the address.
             var thisProject = await _graph.Planner.Plans[ProjectId]
-                .Request()
                 .GetAsync();
 
             // Only the first page of tasks is read; plans with more tasks than one page holds show
             // a partial board.
-            var tasks = await _graph.Planner.Plans[ProjectId].Tasks
-                .Request()
-                .GetAsync();
+            var tasks = (await _graph.Planner.Plans[ProjectId].Tasks
+                .GetAsync()).Value;
 
-            buckets = await _graph.Planner.Plans[ProjectId].Buckets
-                .Request()
-                .GetAsync();
+            buckets = (await _graph.Planner.Plans[ProjectId].Buckets
+                .GetAsync()).Value;
             Console.WriteLine($"There are {buckets.Count} buckets");
             Console.WriteLine($"There are {tasks.Count} tasks");
 

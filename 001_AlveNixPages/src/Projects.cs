@@ -8,6 +8,8 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
+using AlveNix.Shared;
 using Task = System.Threading.Tasks.Task;
 
 namespace AlveNix.Pages
@@ -22,7 +24,7 @@ namespace AlveNix.Pages
         [Inject] private ActivityLogService _logger { get; set; }
 
         List<Group> groups { get; set; } = new List<Group>();
-        IPlannerUserPlansCollectionPage plansCollection { get; set; }
+        PlannerPlanCollectionResponse plansCollection { get; set; }
         List<PlannerPlan> plans { get; set; }
         PlannerPlan plantoUpdate { get; set; } = new PlannerPlan();
         string NewGroupName { get; set; } = "";
@@ -240,13 +242,13 @@ namespace AlveNix.Pages
             myWatch.Start();
             // The stopwatch starts after the auth lookup, so the logged time covers only the plan
             // requests.
-            plansCollection = await _graph.Me.Planner.Plans.Request().GetAsync();
+            plansCollection = await _graph.Me.Planner.Plans.GetAsync();
 
             plans = new List<PlannerPlan>();
 
             // The page iterator follows next links until the callback returns false; returning
             // true collects every page, not just the first.
-            var iterator = PageIterator<PlannerPlan>.CreatePageIterator(_graph, plansCollection,
+            var iterator = PageIterator<PlannerPlan, PlannerPlanCollectionResponse>.CreatePageIterator(_graph, plansCollection,
                 (m) =>
                 {
                     plans.Add(m);
@@ -265,9 +267,9 @@ namespace AlveNix.Pages
 
             myWatch.Start();
             // This reads every group visible in the tenant, not only those the user belongs to.
-            var groupscollection = await _graph.Groups.Request().GetAsync();
+            var groupscollection = await _graph.Groups.GetAsync();
 
-            var groupIter = PageIterator<Group>.CreatePageIterator(_graph, groupscollection,
+            var groupIter = PageIterator<Group, GroupCollectionResponse>.CreatePageIterator(_graph, groupscollection,
                 (g) =>
                 {
                     groups.Add(g);
@@ -312,8 +314,7 @@ namespace AlveNix.Pages
                 // The created group's Id becomes the plan owner, so the group must exist before
                 // the plan request is sent.
                 var q = await _graph.Groups
-                    .Request()
-                    .AddAsync(g);
+                    .PostAsync(g);
 
                 plantoUpdate.Owner = q.Id;
             }
@@ -328,7 +329,7 @@ namespace AlveNix.Pages
             Console.WriteLine("Attempting to add " + plantoUpdate.Title);
             // The plan reaches the list only after Graph returns it, so the table shows the
             // server's Id and creation date.
-            var plandone = await _graph.Planner.Plans.Request().AddAsync(plantoUpdate);
+            var plandone = await _graph.Planner.Plans.PostAsync(plantoUpdate);
             plans.Add(plandone);
             // isNewGroup stays set, so the next New form opens in text-input mode.
             isNew = false;

@@ -1,6 +1,7 @@
 namespace AlveNix.Shared
 {
     using Microsoft.Graph;
+    using Microsoft.Graph.Models;
     using System;
     using System.Collections.Generic;
 

@@ -37,11 +37,10 @@ namespace AlveNix.Shared
         }
         public string? CalendarState { get; set; }
         /// <summary>
-        /// This constructor does not call the parameterless one, so every flag starts false except
-        /// the two with initializers. Only "beta", in any casing, sets anything, and it leaves just
-        /// Calendar and Dashboard on.
+        /// Starts from the parameterless defaults. Only "beta", in any casing, changes anything, and
+        /// it leaves just Calendar and Dashboard on.
         /// </summary>
-        public AppConfiguration(string version)
+        public AppConfiguration(string version) : this()
         {
             if (version.ToLower() == "beta")
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
 
 namespace AlveNix.Shared
 {
@@ -24,7 +25,7 @@ namespace AlveNix.Shared
         /// <summary>
         /// Wraps each Graph attendee with the same Send flag, in input order; duplicates are kept.
         /// </summary>
-        public AttendeeSendList(IEnumerable<Microsoft.Graph.Attendee> graphAttendees, bool sendStatus)
+        public AttendeeSendList(IEnumerable<Microsoft.Graph.Models.Attendee> graphAttendees, bool sendStatus)
         {
             Attendees = new List<AttendeeSendItem>();
 

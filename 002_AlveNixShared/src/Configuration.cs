@@ -23,11 +23,10 @@ namespace AlveNix.Shared
         }
 
         /// <summary>
-        /// Any version other than "beta" sets nothing, so every flag keeps the bool default of
-        /// false, unlike the parameterless constructor, which turns all on. A null version throws
-        /// on ToLower.
+        /// Starts from the parameterless constructor, which turns all on; any version other than
+        /// "beta" keeps that. A null version throws on ToLower.
         /// </summary>
-        public Configuration(string version)
+        public Configuration(string version) : this()
         {
             // The match ignores case under the current culture, so "Beta" and "BETA" also select
             // the calendar-and-dashboard-only set.

@@ -5,6 +5,11 @@ public class MeetingAgendaItems
 {
     public MeetingAgendaItems(AgendaItem thisitem, TimeSpan meetingDuration, DateTime meetingStartTime, long percentageused, long percentage)
     {
+        Title = thisitem.Title;
+        Percentage = percentage;
+        Duration = new TimeSpan((long)((decimal)meetingDuration.Ticks * ((decimal)percentage / 100)));
+        estStartTime = meetingStartTime + new TimeSpan((long)((decimal)meetingDuration.Ticks * ((decimal)percentageused / 100)));
+        estEndTime = estStartTime + Duration;
     }
 
     public bool editing { get; set; }
@@ -42,14 +47,14 @@ public class MeetingAgendaItems
     }
     /// <summary>
     /// Refreshes Duration only while the item is Started or Overdue; a Completed item keeps the
-    /// Duration set by End.
+    /// Duration set by End. The item turns Overdue once Duration exceeds its planned slot.
     /// </summary>
     public void Udpate()
     {
         if (status == AgendaItemStatus.Started || status == AgendaItemStatus.Overdue)
         {
             Duration = DateTime.Now.ToUniversalTime() - actualStartTime;
-            if (Duration  > (DateTime.Now.ToUniversalTime() - estEndTime))
+            if (Duration  > (estEndTime - estStartTime))
             {
                 status = AgendaItemStatus.Overdue;
             }

@@ -1,4 +1,6 @@
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
+using Microsoft.Graph.Me.SendMail;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +28,7 @@ namespace AlveNix.Shared
         public static async Task SendMeetingSummary(IMeeting runningMeeting, GraphServiceClient _graph, Attendee attendee)
         {
             // The calendar event is read only for its location name.
-            var eventResponse = await _graph.Me.Events[runningMeeting.meetingId].Request().GetAsync();
+            var eventResponse = await _graph.Me.Events[runningMeeting.meetingId].GetAsync();
 
             var emailMessage = new StringBuilder();
             
@@ -38,9 +40,8 @@ namespace AlveNix.Shared
 
             emailMessage.AppendLine($"<p><strong>Meeting Location: </strong>{Encode(eventResponse.Location.DisplayName)}</p>");
 
-            // Hours and Minutes are each negated before printing, so the text is built from the
-            // negative of the stored Duration.
-            var meetingDuration = ( - (runningMeeting.Duration.Hours).ToString() + " hours " + -runningMeeting.Duration.Minutes + " minutes");
+            // Hours and Minutes of the stored Duration, so 90 minutes prints as "1 hours 30 minutes".
+            var meetingDuration = ((runningMeeting.Duration.Hours).ToString() + " hours " + runningMeeting.Duration.Minutes + " minutes");
 
             emailMessage.AppendLine($"<p><strong>Meeting Duration: </strong>{meetingDuration}</p>");
 
@@ -129,7 +130,7 @@ namespace AlveNix.Shared
             };
 
             Console.WriteLine("About to send meeting message");
-            await _graph.Me.SendMail(message).Request().PostAsync();
+            await _graph.Me.SendMail.PostAsync(new SendMailPostRequestBody { Message = message });
         }
     }
 }

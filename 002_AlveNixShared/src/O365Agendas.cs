@@ -29,11 +29,12 @@ namespace AlveNix.Shared
         public bool loaded { get; set; }
         public int AgendaCount { get; set; }
 
-        private Microsoft.Graph.DriveItem Root { get; set; }
-        private Microsoft.Graph.DriveItem Parent { get; set; }
-        private Microsoft.Graph.DriveItem zenleRenAgendasFolder { get; set; }
+        private Microsoft.Graph.Models.DriveItem Root { get; set; }
+        private Microsoft.Graph.Models.DriveItem Parent { get; set; }
+        private Microsoft.Graph.Models.DriveItem zenleRenAgendasFolder { get; set; }
 
         private GraphServiceClient _graph { get; set; }
+        private string driveId { get; set; }
 
         //* ***************************************************************************
         //* Setup() - setup the folder and load the agendas
@@ -46,63 +47,64 @@ namespace AlveNix.Shared
             //* Get the root drive and the children of that drive and get
             //* the alveNix folder
             //
-            Microsoft.Graph.DriveItem folder = await _graph.Me.Drive.Root.Request().GetAsync();
+            driveId = (await _graph.Me.Drive.GetAsync()).Id;
+            Microsoft.Graph.Models.DriveItem folder = await _graph.Drives[driveId].Items["root"].GetAsync();
             Parent = folder;
             Root = Parent;
-            var children = await _graph.Me.Drive.Root.Children.Request().GetAsync();
+            var children = await _graph.Drives[driveId].Items["root"].Children.GetAsync();
 
             // Root serves as the not-found value: if the result is still the same object as Root,
             // no "alveNix" child was listed and the folder is created.
-            var zenleRenFolder = children.Where(a => a.Name == "alveNix").FirstOrDefault() ?? Root;
+            var zenleRenFolder = children.Value.Where(a => a.Name == "alveNix").FirstOrDefault() ?? Root;
             if (zenleRenFolder == Root)
             {
-                var driveItem = new Microsoft.Graph.DriveItem
+                var driveItem = new Microsoft.Graph.Models.DriveItem
                 {
                     Name = "alveNix",
-                    Folder = new Microsoft.Graph.Folder(),
+                    Folder = new Microsoft.Graph.Models.Folder(),
                     AdditionalData = new Dictionary<string, object>
                 {
                     {"@microsoft.grah.conflictBehvior", "rename" }
                 }
                 };
-                folder = await _graph.Me.Drive.Root.Children.Request().AddAsync(driveItem);
+                folder = await _graph.Drives[driveId].Items["root"].Children.PostAsync(driveItem);
                 zenleRenFolder = folder;
             }
             // Reread the children from whichever folder was found or just created.
-            children = await _graph.Me.Drive.Items[zenleRenFolder.Id].Children.Request().GetAsync();
+            children = await _graph.Drives[driveId].Items[zenleRenFolder.Id].Children.GetAsync();
             
             //* Get the agendas folder from the folder structure
             //
-            zenleRenAgendasFolder = children.Where(a => a.Name == "Agendas").FirstOrDefault() ?? zenleRenFolder;
+            zenleRenAgendasFolder = children.Value.Where(a => a.Name == "Agendas").FirstOrDefault() ?? zenleRenFolder;
             // Same pattern one level down: the parent folder stands for "Agendas not found".
             if (zenleRenAgendasFolder == zenleRenFolder)
             {
-                var driveItem = new Microsoft.Graph.DriveItem
+                var driveItem = new Microsoft.Graph.Models.DriveItem
                 {
                     Name = "Agendas",
-                    Folder = new Microsoft.Graph.Folder(),
+                    Folder = new Microsoft.Graph.Models.Folder(),
                     AdditionalData = new Dictionary<string, object>
                 {
                     {"@microsoft.grah.conflictBehvior", "rename" }
                 }
                 };
-                folder = await _graph.Me.Drive.Items[zenleRenFolder.Id].Children.Request().AddAsync(driveItem);
+                folder = await _graph.Drives[driveId].Items[zenleRenFolder.Id].Children.PostAsync(driveItem);
                 zenleRenAgendasFolder = folder;
             }
-            children = await _graph.Me.Drive.Items[zenleRenAgendasFolder.Id].Children.Request().GetAsync();
+            children = await _graph.Drives[driveId].Items[zenleRenAgendasFolder.Id].Children.GetAsync();
 
             // Counts every child of the Agendas folder returned by this request, whatever its name
             // or type.
-            AgendaCount = children.Count;
+            AgendaCount = children.Value.Count;
 
             Agendas = new List<Agenda>();
             
             // Every child is downloaded and deserialized as an Agenda, whatever its name. The item
             // is fetched again because the download URL is read from the AdditionalData of that
             // per-item request.
-            foreach(var child in children)
+            foreach(var child in children.Value)
             {
-                var file = await _graph.Me.Drive.Items[child.Id].Request().GetAsync();
+                var file = await _graph.Drives[driveId].Items[child.Id].GetAsync();
                 object dataValue = null;
 
                 file.AdditionalData?.TryGetValue("@microsoft.graph.downloadUrl", out dataValue);
@@ -125,16 +127,16 @@ namespace AlveNix.Shared
         public async Task DeleteAsync(Agenda agenda)
         {
             // Deletes every file named Name + ".agenda", so "Weekly" removes "Weekly.agenda".
-            // Errors are swallowed, and the in-memory Agendas list is never changed here.
+            // Errors are swallowed, and the agenda leaves the in-memory Agendas list as well.
             try
             {
-                var children = await _graph.Me.Drive.Items[zenleRenAgendasFolder.Id].Children.Request().GetAsync();
+                var children = await _graph.Drives[driveId].Items[zenleRenAgendasFolder.Id].Children.GetAsync();
                 
-                foreach(var child in children)
+                foreach(var child in children.Value)
                 {
                     if (child.Name == agenda.Name + ".agenda")
                     {
-                        await _graph.Me.Drive.Items[child.Id].Request().DeleteAsync();
+                        await _graph.Drives[driveId].Items[child.Id].DeleteAsync();
                     }
                 }
 
@@ -143,6 +145,7 @@ namespace AlveNix.Shared
             {
                 
             }
+            Agendas.Remove(agenda);
         }
         //* ---------------------------------------------------------------------
         //* AddAsync() - Add the agenda
@@ -158,18 +161,18 @@ namespace AlveNix.Shared
 
             using var mystream = new MemoryStream(Encoding.UTF8.GetBytes(jsonString));
 
-            var file = new Microsoft.Graph.DriveItem
+            var file = new Microsoft.Graph.Models.DriveItem
             {
                 Name = filename,
-                File = new Microsoft.Graph.File()
+                File = new Microsoft.Graph.Models.FileObject()
             };
 
             try
             {
                 // Two calls: create the empty file item, then upload the JSON into it. If the
                 // second call fails, an empty file may remain.
-                var _file = await _graph.Me.Drive.Items[zenleRenAgendasFolder.Id].Children.Request().AddAsync(file);
-                await _graph.Me.Drive.Items[_file.Id].Content.Request().PutAsync<Microsoft.Graph.DriveItem>(mystream);
+                var _file = await _graph.Drives[driveId].Items[zenleRenAgendasFolder.Id].Children.PostAsync(file);
+                await _graph.Drives[driveId].Items[_file.Id].Content.PutAsync(mystream);
             }
             catch (Exception)
             {
@@ -191,21 +194,21 @@ namespace AlveNix.Shared
         {
             try
             {
-                var children = await _graph.Me.Drive.Items[zenleRenAgendasFolder.Id].Children.Request().GetAsync();
+                var children = await _graph.Drives[driveId].Items[zenleRenAgendasFolder.Id].Children.GetAsync();
                 string jsonString;
                 // Three cases: no PreviousName overwrites "<Name>.agenda"; a changed Name writes
                 // into "<PreviousName>.agenda" and then renames it; an unchanged Name overwrites
                 // in place.
                 if (string.IsNullOrEmpty(agenda.PreviousName))
                 {
-                    foreach (var child in children)
+                    foreach (var child in children.Value)
                     {
                         if (child.Name == agenda.Name + ".agenda")
                         {
                             jsonString = System.Text.Json.JsonSerializer.Serialize(agenda);
                             using var mystream = new MemoryStream(Encoding.UTF8.GetBytes(jsonString));
                             Console.WriteLine("Updating Agenda");
-                            await _graph.Me.Drive.Items[child.Id].Content.Request().PutAsync<Microsoft.Graph.DriveItem>(mystream);
+                            await _graph.Drives[driveId].Items[child.Id].Content.PutAsync(mystream);
 
                         }
                     }
@@ -214,39 +217,38 @@ namespace AlveNix.Shared
                 {
                     if (agenda.PreviousName != agenda.Name)
                     {
-                        foreach (var child in children)
+                        foreach (var child in children.Value)
                         {
                             if (child.Name == agenda.PreviousName + ".agenda")
                             {
+                                // PreviousName takes the new name before serializing, so the
+                                // uploaded JSON matches the file name after the rename.
+                                agenda.PreviousName = agenda.Name;
                                 jsonString = System.Text.Json.JsonSerializer.Serialize(agenda);
                                 using var mystream = new MemoryStream(Encoding.UTF8.GetBytes(jsonString));
                                 Console.WriteLine("Updating Agenda");
-                                // jsonString was built before this line, so the uploaded JSON
-                                // keeps the old PreviousName; only the in-memory agenda carries
-                                // the new one.
-                                agenda.PreviousName = agenda.Name;
-                                await _graph.Me.Drive.Items[child.Id].Content.Request().PutAsync<Microsoft.Graph.DriveItem>(mystream);
-                                var file = new Microsoft.Graph.DriveItem
+                                await _graph.Drives[driveId].Items[child.Id].Content.PutAsync(mystream);
+                                var file = new Microsoft.Graph.Models.DriveItem
                                 {
                                     Name = agenda.Name + ".agenda"
                                 };
 
                                 // The rename comes after the content write; if it fails, the file
                                 // holds the new content under the old name.
-                                await _graph.Me.Drive.Items[child.Id].Request().UpdateAsync(file);
+                                await _graph.Drives[driveId].Items[child.Id].PatchAsync(file);
                             }
                         }
                     }
                     else if (agenda.PreviousName == agenda.Name)
                     {
-                        foreach (var child in children)
+                        foreach (var child in children.Value)
                         {
                             if (child.Name == agenda.Name + ".agenda")
                             {
                                 jsonString = System.Text.Json.JsonSerializer.Serialize(agenda);
                                 using var mystream = new MemoryStream(Encoding.UTF8.GetBytes(jsonString));
                                 Console.WriteLine("Updating Agenda");
-                                await _graph.Me.Drive.Items[child.Id].Content.Request().PutAsync<Microsoft.Graph.DriveItem>(mystream);
+                                await _graph.Drives[driveId].Items[child.Id].Content.PutAsync(mystream);
                             }
                         }
                     }

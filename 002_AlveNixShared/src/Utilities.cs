@@ -25,15 +25,15 @@ namespace AlveNix.Shared
             return message;
         }
 
-        public static Microsoft.Graph.Todo getToDoItems(Microsoft.Graph.GraphServiceClient _graph)
+        public static Microsoft.Graph.Models.Todo getToDoItems(Microsoft.Graph.GraphServiceClient _graph)
             {
             try
             {
-                return _graph.Me.Todo.Request().GetAsync().Result;
+                return _graph.Me.Todo.GetAsync().Result;
             }
             catch
             {
-                return new Microsoft.Graph.Todo();
+                return new Microsoft.Graph.Models.Todo();
             }
         }
 

@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
 using DocumentFormat.OpenXml.Office2016.Excel;
 
 namespace AlveNix.Shared
@@ -31,8 +32,8 @@ namespace AlveNix.Shared
 
                 System.Console.WriteLine("Getting TODOTasks");
                 // Top(200) sets the page size, and the page iterator fetches the following pages.
-                var TaskListresult = await graphClient.Me.Todo.Lists.Request().Top(200).GetAsync();
-                var Listpageiterator = PageIterator<TodoTaskList>
+                var TaskListresult = await graphClient.Me.Todo.Lists.GetAsync(r => r.QueryParameters.Top = 200);
+                var Listpageiterator = PageIterator<TodoTaskList, TodoTaskListCollectionResponse>
                     .CreatePageIterator(
                     graphClient,
                     TaskListresult,
@@ -43,10 +44,10 @@ namespace AlveNix.Shared
                     });
 
                 await Listpageiterator.IterateAsync();
-                foreach (TodoTaskList tl in TaskListresult)
+                foreach (TodoTaskList tl in TaskListresult.Value)
                 {
-                    var TaskResult = await graphClient.Me.Todo.Lists[tl.Id].Tasks.Request().Top(200).GetAsync();
-                    var TaskpageIterator = PageIterator<TodoTask>
+                    var TaskResult = await graphClient.Me.Todo.Lists[tl.Id].Tasks.GetAsync(r => r.QueryParameters.Top = 200);
+                    var TaskpageIterator = PageIterator<TodoTask, TodoTaskCollectionResponse>
                         .CreatePageIterator(
                         graphClient,
                         TaskResult,
@@ -60,9 +61,9 @@ namespace AlveNix.Shared
 
                     await TaskpageIterator.IterateAsync();
                 }
-                var plannerTasksResult = await graphClient.Me.Planner.Tasks.Request().Top(200).GetAsync();
+                var plannerTasksResult = await graphClient.Me.Planner.Tasks.GetAsync(r => r.QueryParameters.Top = 200);
 
-                var plannerTaskspageIterator = PageIterator<PlannerTask>
+                var plannerTaskspageIterator = PageIterator<PlannerTask, PlannerTaskCollectionResponse>
                        .CreatePageIterator(
                        graphClient,
                        plannerTasksResult,

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
 
 namespace AlveNix.Shared
 {
@@ -22,7 +23,7 @@ namespace AlveNix.Shared
         public int Version { get; set; }
 
         // Meeting 
-        public Microsoft.Graph.Recipient Organizer { get; set; }
+        public Microsoft.Graph.Models.Recipient Organizer { get; set; }
         public int CurrentAgendaItem { get; set; }
         public MeetingStatus Status { get; set; }
         public string meetingId { get; set; }
@@ -62,7 +63,7 @@ namespace AlveNix.Shared
         
         public string GuestURL {get; set;}
 
-        public Microsoft.Graph.Event? graphMeeting { get;  }
+        public Microsoft.Graph.Models.Event? graphMeeting { get;  }
 
         
 
@@ -82,7 +83,7 @@ namespace AlveNix.Shared
             
         }
 
-        public ZenleRenMeeting(Microsoft.Graph.Event thisMeeting)
+        public ZenleRenMeeting(Microsoft.Graph.Models.Event thisMeeting)
         {
             this.Version = 1;
             // A time string without an offset parses with unspecified kind, and ToLocalTime treats
@@ -104,7 +105,7 @@ namespace AlveNix.Shared
             this.Attendees = new List<MeetingAttendee>();
             this.Decisions = new List<MeetingDecision>();
 
-            foreach (Microsoft.Graph.Attendee att in thisMeeting.Attendees)
+            foreach (Microsoft.Graph.Models.Attendee att in thisMeeting.Attendees)
             {
                 // Attendees whose display name contains "/o=" are left out. ReloadAsync does not
                 // apply this filter.
@@ -142,14 +143,14 @@ namespace AlveNix.Shared
         /// </summary>
         public async Task ReloadAsync(Microsoft.Graph.GraphServiceClient _graph)
         {
-            var tempmeeting = await _graph.Me.Events[this.meetingId].Request().GetAsync();
+            var tempmeeting = await _graph.Me.Events[this.meetingId].GetAsync();
             if (tempmeeting.Attendees != null)
             {
                 int count = 0;
                 // A fresh list replaces the old one, so attendees removed from the event
                 // disappear.
                 this.Attendees = new List<MeetingAttendee>();
-                foreach (Microsoft.Graph.Attendee att in tempmeeting.Attendees)
+                foreach (Microsoft.Graph.Models.Attendee att in tempmeeting.Attendees)
                 {
                     System.Console.WriteLine(att.EmailAddress.Name);
                     count++;
@@ -214,6 +215,7 @@ namespace AlveNix.Shared
                     // before it. For example, 25 and 50 percent items in a 60-minute meeting start
                     // at +0 and +15 minutes.
                     myitem.estStartTime = this.StartDate + new TimeSpan(starttime);
+                    myitem.estEndTime = myitem.estStartTime + myitem.Duration;
                     starttime = starttime + myitem.Duration.Ticks;
                     myitem.Percentage = item.Percentage;
                     

@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
 
 
 namespace AlveNix.Shared

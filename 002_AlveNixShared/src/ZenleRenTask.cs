@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Microsoft.Graph;
-using Microsoft.Graph.Extensions;
+using Microsoft.Graph.Models;
 
 namespace AlveNix.Shared
 {
@@ -81,7 +81,7 @@ namespace AlveNix.Shared
             }
             this.title = thisTask.Title;
             // A task with no status counts as InProgress, so it is not completed.
-            this.taskStatus = thisTask.Status.GetValueOrDefault(Microsoft.Graph.TaskStatus.InProgress).ToString();
+            this.taskStatus = thisTask.Status.GetValueOrDefault(Microsoft.Graph.Models.TaskStatus.InProgress).ToString();
             // Completed follows the enum's ToString text "Completed".
             if (this.taskStatus == "Completed")
             {
@@ -147,18 +147,22 @@ namespace AlveNix.Shared
                     case "PlannerTask":
                         this.thisPlannerTask.PercentComplete = 0;
 
-                        await graphServiceClient.Planner.Tasks[this.id].Request().UpdateAsync(this.thisPlannerTask);
+                        await graphServiceClient.Planner.Tasks[this.id].PatchAsync(this.thisPlannerTask);
+                        this.percentComplete = 0;
+                        this.Completed = false;
                         break;
                     case "TodoTask":
-                        this.thistodoTask.Status = Microsoft.Graph.TaskStatus.NotStarted;
-                        await graphServiceClient.Me.Todo.Lists[this.listId].Tasks[this.id].Request().UpdateAsync(this.thistodoTask);
+                        this.thistodoTask.Status = Microsoft.Graph.Models.TaskStatus.NotStarted;
+                        await graphServiceClient.Me.Todo.Lists[this.listId].Tasks[this.id].PatchAsync(this.thistodoTask);
+                        this.taskStatus = this.thistodoTask.Status.ToString();
+                        this.Completed = false;
                         break;
                 }
             }
 
             /// <summary>
-            /// Only the wrapped Graph object changes. Completed and percentComplete on this wrapper
-            /// keep their earlier values.
+            /// Completes the wrapped Graph object, then sets Completed, and percentComplete or
+            /// taskStatus, on this wrapper to what was sent.
             /// </summary>
             public async Task CompleteTaskAsync(GraphServiceClient graphClient)
             {
@@ -166,11 +170,15 @@ namespace AlveNix.Shared
                 {
                     case "PlannerTask":
                         this.thisPlannerTask.PercentComplete = 100;
-                        await graphClient.Planner.Tasks[this.id].Request().UpdateAsync(this.thisPlannerTask);
+                        await graphClient.Planner.Tasks[this.id].PatchAsync(this.thisPlannerTask);
+                        this.percentComplete = 100;
+                        this.Completed = true;
                         break;
                     case "TodoTask":
-                        this.thistodoTask.Status = Microsoft.Graph.TaskStatus.Completed;
-                        await graphClient.Me.Todo.Lists[this.listId].Tasks[this.id].Request().UpdateAsync(this.thistodoTask);
+                        this.thistodoTask.Status = Microsoft.Graph.Models.TaskStatus.Completed;
+                        await graphClient.Me.Todo.Lists[this.listId].Tasks[this.id].PatchAsync(this.thistodoTask);
+                        this.taskStatus = this.thistodoTask.Status.ToString();
+                        this.Completed = true;
                         break;
 
                 }
@@ -188,10 +196,10 @@ namespace AlveNix.Shared
                 switch (this.type)
                 {
                     case "PlannerTask":
-                        await graphClient.Planner.Tasks[this.id].Request().UpdateAsync(this.thisPlannerTask);
+                        await graphClient.Planner.Tasks[this.id].PatchAsync(this.thisPlannerTask);
                         break;
                     case "TodoTask":
-                        await graphClient.Me.Todo.Lists[this.listId].Tasks[this.id].Request().UpdateAsync(this.thistodoTask);
+                        await graphClient.Me.Todo.Lists[this.listId].Tasks[this.id].PatchAsync(this.thistodoTask);
                         break;
 
                 }

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
 using System.Linq;
 using System;
 
@@ -30,7 +31,6 @@ namespace AlveNix.Shared
         public async Task PopulateAsync(Microsoft.Graph.GraphServiceClient _graph)
         {
             User result = await _graph.Me
-                .Request()
                 .GetAsync();
             this.User = result;
             this.DisplayName = User.DisplayName;
