@@ -29,8 +29,10 @@ public class Store
     public JsonObject? Find(JsonArray? items, string id) =>
         items?.FirstOrDefault(i => (string?)i!["id"] == id)?.AsObject();
 
-    public static IResult NotFound(string id) =>
-        Results.Json(new JsonObject { ["error"] = new JsonObject { ["code"] = "itemNotFound", ["message"] = $"No item with id '{id}'." } }, statusCode: 404);
+    public static IResult Error(int status, string code, string message) =>
+        Results.Json(new JsonObject { ["error"] = new JsonObject { ["code"] = code, ["message"] = message } }, statusCode: status);
+
+    public static IResult NotFound(string id) => Error(404, "itemNotFound", $"No item with id '{id}'.");
 
     public IResult Item(JsonArray? items, string id, Func<JsonObject, JsonObject>? shape = null)
     {
@@ -166,6 +168,10 @@ public static class StandIn
             if (store.Find(items, id) == null)
             {
                 return Store.NotFound(id);
+            }
+            if (items.Any(i => (string?)i!["parentReference"]?["id"] == id && (string?)i["name"] == (string?)item["name"]))
+            {
+                return Store.Error(409, "nameAlreadyExists", $"'{item["name"]}' already exists in this folder.");
             }
             item["parentReference"] = new JsonObject { ["id"] = id };
             var added = store.Add(items, item);
