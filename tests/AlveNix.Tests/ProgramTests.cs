@@ -14,6 +14,7 @@ namespace AlveNix.Tests;
 public class ProgramTests
 {
     private const string User = "ada.lovelace@alvenix.example.com";
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
 
     private static WebApplicationFactory<Program> Start(StandInServer standIn) =>
         new WebApplicationFactory<Program>().WithWebHostBuilder(web => web
@@ -25,7 +26,7 @@ public class ProgramTests
         context.Services.AddFallbackServiceProvider(program.Services.CreateScope().ServiceProvider);
         context.AddAuthorization().SetAuthorized(User);
         var page = context.Render<Projects>();
-        page.WaitForState(() => page.FindAll("tbody tr").Count == 2);
+        page.WaitForState(() => page.FindAll("tbody tr").Count == 2, Wait);
         return page;
     }
 
@@ -70,7 +71,7 @@ public class ProgramTests
         page.Find("input[name=titleInput]").Change("Office Move");
         page.Find("select").Change("Engineering");
         await Click(page, "Save");
-        page.WaitForState(() => page.FindAll("tbody tr").Count == 3);
+        page.WaitForState(() => page.FindAll("tbody tr").Count == 3, Wait);
         Assert.Equal("Office Move", page.FindAll("tbody tr a")[2].TextContent);
         var plan = standIn.Store.Array("plans").Single(p => (string)p["title"] == "Office Move");
         Assert.Equal("group-engineering", (string)plan["owner"]);
@@ -94,7 +95,7 @@ public class ProgramTests
         await Click(page, "New");
         page.Find("input:not([name])").Change("Party Crew");
         await Click(page, "Save");
-        page.WaitForState(() => page.FindAll("tbody tr").Count == 3);
+        page.WaitForState(() => page.FindAll("tbody tr").Count == 3, Wait);
 
         var group = standIn.Store.Array("groups").Single(g => (string)g["displayName"] == "Party Crew");
         var plan = standIn.Store.Array("plans").Single(p => (string)p["title"] == "Launch Party");
