@@ -196,6 +196,7 @@ public static class StandIn
                 }
                 store.Content[id] = bytes.ToArray();
                 item["size"] = bytes.Length;
+                Console.WriteLine($"File \"{item["name"]}\" stored, {bytes.Length} bytes");
                 return Results.Json(item.DeepClone());
             }
         });
