@@ -151,6 +151,7 @@ public static class StandIn
 
         // Drive: items know their folder through parentReference.id; "root" is the root folder.
         var items = store.Array("driveItems")!;
+        bool inFolder(JsonNode? item, string id) => (string?)item?["parentReference"]?["id"] == id;
         JsonObject withDownloadUrl(HttpRequest request, JsonObject item)
         {
             if (item["file"] != null)
@@ -162,14 +163,14 @@ public static class StandIn
         graph.MapGet("/me/drive", () => Results.Json(store.Data["drive"]));
         graph.MapGet("/drives/{d}/items/{id}", (string id, HttpRequest request) => store.Item(items, id, i => withDownloadUrl(request, i)));
         graph.MapGet("/drives/{d}/items/{id}/children", (string id) =>
-            store.Find(items, id) == null ? Store.NotFound(id) : store.List(items, i => (string?)i["parentReference"]?["id"] == id));
+            store.Find(items, id) == null ? Store.NotFound(id) : store.List(items, i => inFolder(i, id)));
         graph.MapPost("/drives/{d}/items/{id}/children", (string id, JsonObject item) =>
         {
             if (store.Find(items, id) == null)
             {
                 return Store.NotFound(id);
             }
-            if (items.Any(i => (string?)i!["parentReference"]?["id"] == id && (string?)i["name"] == (string?)item["name"]))
+            if (items.Any(i => inFolder(i, id) && (string?)i!["name"] == (string?)item["name"]))
             {
                 return Store.Error(409, "nameAlreadyExists", $"'{item["name"]}' already exists in this folder.");
             }

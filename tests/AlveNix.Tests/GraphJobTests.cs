@@ -11,12 +11,17 @@ namespace AlveNix.Tests;
 /// </summary>
 public class GraphJobTests
 {
+    private static IEnumerable<JsonNode> Children(StandInServer standIn, string parentId) =>
+        standIn.Store.Array("driveItems").Where(i => (string)i["parentReference"]?["id"] == parentId);
+
     private static string[] Names(StandInServer standIn, string parentId) =>
-        standIn.Store.Array("driveItems").Where(i => (string)i["parentReference"]?["id"] == parentId).Select(i => (string)i["name"]).ToArray();
+        Children(standIn, parentId).Select(i => (string)i["name"]).ToArray();
+
+    private static string Id(StandInServer standIn, string parentId, string name) =>
+        (string)Children(standIn, parentId).Single(i => (string)i["name"] == name)["id"];
 
     private static string Text(StandInServer standIn, string parentId, string name) =>
-        Encoding.UTF8.GetString(standIn.Store.Content[(string)standIn.Store.Array("driveItems")
-            .Single(i => (string)i["parentReference"]?["id"] == parentId && (string)i["name"] == name)["id"]]);
+        Encoding.UTF8.GetString(standIn.Store.Content[Id(standIn, parentId, name)]);
 
     [Fact]
     public async Task AgendasAreKeptAsFilesInTheDrive()
@@ -25,9 +30,9 @@ public class GraphJobTests
         var agendas = new O365Agendas();
         await agendas.Setup(standIn.Graph, standIn.Http);
         Assert.Equal(["alveNix"], Names(standIn, "root"));
-        var alveNixId = (string)standIn.Store.Array("driveItems").Single(i => (string)i["name"] == "alveNix")["id"];
+        var alveNixId = Id(standIn, "root", "alveNix");
         Assert.Equal(["Agendas"], Names(standIn, alveNixId));
-        var folderId = (string)standIn.Store.Array("driveItems").Single(i => (string)i["name"] == "Agendas")["id"];
+        var folderId = Id(standIn, alveNixId, "Agendas");
         Assert.Empty(agendas.Agendas);
 
         var weekly = new Agenda { Name = "Weekly", Description = "First" };
