@@ -122,10 +122,10 @@ namespace AlveNix.Pages
             builder.CloseElement();
         }
 
-        protected override async Task OnInitializedAsync()
+        protected override async Task OnParametersSetAsync()
         {
             // ProjectId comes from the route, so the three requests all target the plan named in
-            // the address.
+            // the address, and run again when the address names another plan.
             var thisProject = await _graph.Planner.Plans[ProjectId]
                 .GetAsync();
 

@@ -89,11 +89,11 @@ namespace AlveNix.Pages
                 builder.CloseElement();
 
                 builder.OpenElement(19, "div");
-                builder.AddAttribute(20, "class", "card-body table-responive p-0");
+                builder.AddAttribute(20, "class", "card-body table-responsive p-0");
                 builder.OpenElement(21, "table");
                 builder.AddAttribute(22, "class", "table table-hover text-nowrap");
                 builder.AddMarkupContent(23,
-                    "<thead><tr><th>Title</th>\n<th>Date</th>\n<th>Actions</th></tr></thead>\n");
+                    "<thead><tr><th>Title</th>\n<th>Date</th>\n<th>Details</th>\n<th>Actions</th></tr></thead>\n");
                 builder.OpenElement(24, "tbody");
                 foreach (var plan in plans)
                 {
@@ -114,8 +114,8 @@ namespace AlveNix.Pages
                     builder.CloseElement();
 
                     builder.OpenElement(32, "td");
-                    // plan.Details is an object, so this cell shows its text form rather than any
-                    // actions.
+                    // plan.Details is an object, so this cell shows its text form; the actions
+                    // follow in a cell of their own.
                     builder.AddContent(33, plan.Details);
                     builder.CloseElement();
 
@@ -286,8 +286,11 @@ namespace AlveNix.Pages
         void OnNewClicked()
         {
             isNew = true;
-            // A fresh plan clears the title left over from any earlier attempt.
+            // A fresh plan clears the title left over from any earlier attempt, and the form
+            // opens on the group list with its first group chosen, as the dropdown shows it.
             plantoUpdate = new PlannerPlan();
+            isNewGroup = false;
+            NewGroupName = groups.FirstOrDefault()?.DisplayName ?? "";
         }
 
         void OnCancelClicked()
@@ -317,12 +320,12 @@ namespace AlveNix.Pages
                     .PostAsync(g);
 
                 plantoUpdate.Owner = q.Id;
+                groups.Add(q);
             }
             else
             {
-                // First throws when no group has that display name, which includes the untouched
-                // dropdown where NewGroupName is still the empty string. With duplicate names the
-                // first match wins.
+                // First throws when no group has that display name; an untouched dropdown keeps
+                // the first group that New chose. With duplicate names the first match wins.
                 plantoUpdate.Owner = groups.Where(a => a.DisplayName == NewGroupName).First().Id;
             }
 
@@ -331,7 +334,6 @@ namespace AlveNix.Pages
             // server's Id and creation date.
             var plandone = await _graph.Planner.Plans.PostAsync(plantoUpdate);
             plans.Add(plandone);
-            // isNewGroup stays set, so the next New form opens in text-input mode.
             isNew = false;
         }
 

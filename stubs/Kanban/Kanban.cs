@@ -84,15 +84,34 @@ namespace Syncfusion.Blazor.Kanban
         }
     }
 
-    public class KanbanColumn : ComponentBase
+    public class KanbanColumn : ComponentBase, IDisposable
     {
         [CascadingParameter] public KanbanLayout? Layout { get; set; }
         [Parameter] public string? HeaderText { get; set; }
         [Parameter] public List<string>? KeyField { get; set; }
 
+        private string shown = "";
+
         protected override void OnInitialized()
         {
             Layout?.Columns.Add(this);
+        }
+
+        // The board is drawn again only when the column's header or keys changed, so a board
+        // that draws its columns anew does not loop.
+        protected override void OnParametersSet()
+        {
+            var now = HeaderText + "\n" + string.Join("\n", KeyField ?? []);
+            if (now != shown)
+            {
+                shown = now;
+                Layout?.Changed();
+            }
+        }
+
+        public void Dispose()
+        {
+            Layout?.Columns.Remove(this);
             Layout?.Changed();
         }
     }

@@ -80,6 +80,12 @@ public class ProgramTests
         Assert.Empty(page.FindAll("table"));
         await Click(page, "Cancel");
         Assert.Equal(3, page.FindAll("tbody tr").Count);
+
+        await Click(page, "New");
+        page.Find("input[name=titleInput]").Change("Budget");
+        await Click(page, "Save");
+        page.WaitForState(() => page.FindAll("tbody tr").Count == 4, Wait);
+        Assert.Equal("group-marketing", (string)standIn.Store.Array("plans").Single(p => (string)p["title"] == "Budget")["owner"]);
     }
 
     [Fact]
@@ -100,5 +106,23 @@ public class ProgramTests
         var group = standIn.Store.Array("groups").Single(g => (string)g["displayName"] == "Party Crew");
         var plan = standIn.Store.Array("plans").Single(p => (string)p["title"] == "Launch Party");
         Assert.Equal((string)group["id"], (string)plan["owner"]);
+
+        await Click(page, "New");
+        Assert.Single(page.FindAll("select"));
+    }
+
+    [Fact]
+    public async Task ProjectPageFollowsTheAddressToAnotherPlan()
+    {
+        await using var standIn = await StandInServer.StartAsync();
+        await using var program = Start(standIn);
+        await using var context = new BunitContext();
+        context.Services.AddFallbackServiceProvider(program.Services.CreateScope().ServiceProvider);
+        var page = context.Render<Project>(p => p.Add(x => x.ProjectId, "plan-website"));
+        page.WaitForState(() => page.Find("h1").TextContent == "Website Relaunch", Wait);
+
+        page.Render(p => p.Add(x => x.ProjectId, "plan-mobile"));
+        page.WaitForState(() => page.Find("h1").TextContent == "Mobile App", Wait);
+        Assert.Equal(["Backlog", "Doing", "Review"], page.FindAll(".kanban-column h4").Select(h => h.TextContent));
     }
 }
