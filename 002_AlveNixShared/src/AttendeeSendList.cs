@@ -62,7 +62,7 @@ namespace AlveNix.Shared
             var domain1 = EmailAddress.Split('@')[1];
             var domain2 = this.Attendee.EmailAddress.Address.Split('@')[1];
 
-            if (domain1 == domain2)
+            if (string.Equals(domain1, domain2, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }

@@ -64,7 +64,7 @@ namespace AlveNix.Shared
                     Folder = new Microsoft.Graph.Models.Folder(),
                     AdditionalData = new Dictionary<string, object>
                 {
-                    {"@microsoft.grah.conflictBehvior", "rename" }
+                    {"@microsoft.graph.conflictBehavior", "rename" }
                 }
                 };
                 folder = await _graph.Drives[driveId].Items["root"].Children.PostAsync(driveItem);
@@ -85,7 +85,7 @@ namespace AlveNix.Shared
                     Folder = new Microsoft.Graph.Models.Folder(),
                     AdditionalData = new Dictionary<string, object>
                 {
-                    {"@microsoft.grah.conflictBehvior", "rename" }
+                    {"@microsoft.graph.conflictBehavior", "rename" }
                 }
                 };
                 folder = await _graph.Drives[driveId].Items[zenleRenFolder.Id].Children.PostAsync(driveItem);
@@ -93,16 +93,17 @@ namespace AlveNix.Shared
             }
             children = await _graph.Drives[driveId].Items[zenleRenAgendasFolder.Id].Children.GetAsync();
 
-            // Counts every child of the Agendas folder returned by this request, whatever its name
-            // or type.
-            AgendaCount = children.Value.Count;
+            // Only the ".agenda" files of the Agendas folder are agendas; subfolders and other
+            // files there are passed over.
+            var agendaFiles = children.Value.Where(a => a.Name.EndsWith(".agenda")).ToList();
+            AgendaCount = agendaFiles.Count;
 
             Agendas = new List<Agenda>();
             
-            // Every child is downloaded and deserialized as an Agenda, whatever its name. The item
-            // is fetched again because the download URL is read from the AdditionalData of that
-            // per-item request.
-            foreach(var child in children.Value)
+            // Every agenda file is downloaded and deserialized as an Agenda. The item is fetched
+            // again because the download URL is read from the AdditionalData of that per-item
+            // request.
+            foreach(var child in agendaFiles)
             {
                 var file = await _graph.Drives[driveId].Items[child.Id].GetAsync();
                 object dataValue = null;
@@ -127,7 +128,8 @@ namespace AlveNix.Shared
         public async Task DeleteAsync(Agenda agenda)
         {
             // Deletes every file named Name + ".agenda", so "Weekly" removes "Weekly.agenda".
-            // Errors are swallowed, and the agenda leaves the in-memory Agendas list as well.
+            // Errors reach the caller, and only a deletion that went through takes the agenda out
+            // of the in-memory Agendas list.
             try
             {
                 var children = await _graph.Drives[driveId].Items[zenleRenAgendasFolder.Id].Children.GetAsync();
@@ -143,7 +145,7 @@ namespace AlveNix.Shared
             }
             catch (Exception)
             {
-                
+                throw;
             }
             Agendas.Remove(agenda);
         }
@@ -176,11 +178,12 @@ namespace AlveNix.Shared
             }
             catch (Exception)
             {
-                //failed because the file exists..
+                //failed because the file exists, or the upload failed: the caller is told
+                throw;
             }
             // Remove matches by reference, since Agenda does not override Equals. The same
             // instance moves to the end; a different instance with the same Name becomes a second
-            // entry. This runs even when the upload failed.
+            // entry. This runs only when the upload went through.
             Agendas.Remove(agenda);
             Agendas.Add(agenda);
 
@@ -256,10 +259,10 @@ namespace AlveNix.Shared
             }
             catch (Exception)
             {
-
+                throw;
             }
-            // Same reference-based Remove/Add as AddAsync; it runs even if every Graph call above
-            // failed.
+            // Same reference-based Remove/Add as AddAsync; a failed Graph call above reaches the
+            // caller and skips it.
             Agendas.Remove(agenda);
             Agendas.Add(agenda);
 

@@ -33,7 +33,7 @@ namespace AlveNix.Shared
             }
             catch
             {
-                return new Microsoft.Graph.Models.Todo();
+                throw;
             }
         }
 

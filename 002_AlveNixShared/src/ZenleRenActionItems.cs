@@ -29,6 +29,7 @@ namespace AlveNix.Shared
             {
 
                 List<TodoTaskList> taskLists = new List<TodoTaskList>();
+                this.ActionItems.Clear();
 
                 System.Console.WriteLine("Getting TODOTasks");
                 // Top(200) sets the page size, and the page iterator fetches the following pages.
@@ -44,7 +45,7 @@ namespace AlveNix.Shared
                     });
 
                 await Listpageiterator.IterateAsync();
-                foreach (TodoTaskList tl in TaskListresult.Value)
+                foreach (TodoTaskList tl in taskLists)
                 {
                     var TaskResult = await graphClient.Me.Todo.Lists[tl.Id].Tasks.GetAsync(r => r.QueryParameters.Top = 200);
                     var TaskpageIterator = PageIterator<TodoTask, TodoTaskCollectionResponse>
@@ -77,7 +78,7 @@ namespace AlveNix.Shared
                 await plannerTaskspageIterator.IterateAsync();
 
                 // Loaded is set only after all three fetches succeed. If one throws, Loaded stays
-                // false and a later call appends to the items already added.
+                // false and a later call loads the list again from the start.
                 this.Loaded = true;
             }
             return;
@@ -97,16 +98,16 @@ namespace AlveNix.Shared
                     break;
             }
             // Removing and re-adding moves the task to the end of the list. If the update throws,
-            // the task stays out of the list.
-            this.ActionItems.Remove(task);
+            // the task keeps its place.
             await task.CompleteTaskAsync(graphServiceClient);
+            this.ActionItems.Remove(task);
             this.ActionItems.Add(task);
         }
         // Method to UnComplete Task
         public async Task UnCompleteItemAsync(GraphServiceClient graphServiceClient, ZenleRenTask task)
         {
-            this.ActionItems.Remove(task);
             await task.UnCompleteAsync(graphServiceClient);
+            this.ActionItems.Remove(task);
             this.ActionItems.Add(task);
         }
     }

@@ -33,7 +33,7 @@ namespace AlveNix.Shared
                 string domain = UserEmailAddress.Split('@')[1];
                 if (this.AttendeeList != null)
                 {
-                    if (this.AttendeeList.Where(a => a.Email.Contains(domain)).Count() < this.AttendeeList.Count())
+                    if (this.AttendeeList.Where(a => a.Email.Contains(domain, StringComparison.OrdinalIgnoreCase)).Count() < this.AttendeeList.Count())
                     {
                         // Their is an external 
                         return false;

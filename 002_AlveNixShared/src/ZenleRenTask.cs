@@ -51,8 +51,9 @@ namespace AlveNix.Shared
             }
             
            
-            this.activeCheklistItemCount = 1;
-            this.checklistItemCount = 1;
+            // The checklist counts are known only when the task came with its checklist items.
+            this.activeCheklistItemCount = thisTask.ChecklistItems?.Count(c => c.IsChecked != true);
+            this.checklistItemCount = thisTask.ChecklistItems?.Count;
             if (thisTask.CompletedDateTime != null)
             {
                 // To Do times arrive as date-time-time-zone values and are converted to an offset,

@@ -38,5 +38,15 @@ Console.WriteLine($"Summary mailed to {attendee.EmailAddress.Address}");
 var agendas = new O365Agendas();
 await agendas.Setup(graph, http);
 Console.WriteLine($"Agendas found: {agendas.AgendaCount}");
-await agendas.AddAsync(agenda);
-Console.WriteLine($"Agenda added: {agenda.Name}.agenda, {agendas.Agendas.Count} listed");
+var stored = agendas.Agendas.FirstOrDefault(a => a.Name == agenda.Name);
+if (stored == null)
+{
+    await agendas.AddAsync(agenda);
+    Console.WriteLine($"Agenda added: {agenda.Name}.agenda, {agendas.Agendas.Count} listed");
+}
+else
+{
+    stored.Items = agenda.Items;
+    await agendas.UpdateAsync(stored);
+    Console.WriteLine($"Agenda updated: {stored.Name}.agenda, {agendas.Agendas.Count} listed");
+}

@@ -42,6 +42,11 @@ public class GraphJobTests
         await agendas.UpdateAsync(weekly);
         Assert.Contains("\"Second\"", Text(standIn, folderId, "Weekly.agenda"));
         await agendas.AddAsync(new Agenda { Name = "Daily" });
+        await Assert.ThrowsAnyAsync<Exception>(() => agendas.AddAsync(new Agenda { Name = "Daily", Description = "Again" }));
+        Assert.Equal(["Weekly", "Daily"], agendas.Agendas.Select(a => a.Name));
+        var folder = standIn.Graph.Drives["drive-ada"].Items[folderId];
+        await folder.Children.PostAsync(new DriveItem { Name = "Archive", Folder = new Folder() });
+        await folder.Children.PostAsync(new DriveItem { Name = "notes.txt", File = new FileObject() });
 
         var again = new O365Agendas();
         await again.Setup(standIn.Graph, standIn.Http);
@@ -51,7 +56,7 @@ public class GraphJobTests
 
         read.Name = "Monthly";
         await again.UpdateAsync(read);
-        Assert.Equal(["Monthly.agenda", "Daily.agenda"], Names(standIn, folderId));
+        Assert.Equal(["Monthly.agenda", "Daily.agenda", "Archive", "notes.txt"], Names(standIn, folderId));
         var third = new O365Agendas();
         await third.Setup(standIn.Graph, standIn.Http);
         var renamed = third.Agendas.Single(a => a.Name == "Monthly");
@@ -61,8 +66,11 @@ public class GraphJobTests
         Assert.Contains("\"Third\"", Text(standIn, folderId, "Monthly.agenda"));
 
         await third.DeleteAsync(renamed);
-        Assert.Equal(["Daily.agenda"], Names(standIn, folderId));
+        Assert.Equal(["Daily.agenda", "Archive", "notes.txt"], Names(standIn, folderId));
         Assert.Equal(["Daily"], third.Agendas.Select(a => a.Name));
+
+        await folder.DeleteAsync();
+        await Assert.ThrowsAnyAsync<Exception>(() => third.UpdateAsync(third.Agendas[0]));
     }
 
     [Fact]
