@@ -49,7 +49,7 @@ public class MeetingAgendaItems
     /// Refreshes Duration only while the item is Started or Overdue; a Completed item keeps the
     /// Duration set by End. The item turns Overdue once Duration exceeds its planned slot.
     /// </summary>
-    public void Udpate()
+    public void Update()
     {
         if (status == AgendaItemStatus.Started || status == AgendaItemStatus.Overdue)
         {

@@ -128,10 +128,10 @@ public class LibraryTests
         var now = DateTime.Now.ToUniversalTime();
         var item = new MeetingAgendaItems { estStartTime = now, estEndTime = now.AddMinutes(10) };
         item.Start();
-        item.Udpate();
+        item.Update();
         Assert.Equal(AgendaItemStatus.Started, item.status);
         item.actualStartTime = now.AddMinutes(-11);
-        item.Udpate();
+        item.Update();
         Assert.Equal(AgendaItemStatus.Overdue, item.status);
     }
 
