@@ -89,9 +89,7 @@ namespace AlveNix.Pages
                 // stable tree whichever way ready falls.
                 builder.OpenComponent<SfKanban<TasksModel>>(28);
                 builder.AddAttribute(29, "KeyField", "Status");
-                // The same instance is passed on each render, so the cast only selects the
-                // parameter type and copies nothing.
-                builder.AddAttribute(30, "DataSource", (IEnumerable<TasksModel>)Tasks);
+                builder.AddAttribute(30, "DataSource", Tasks);
                 builder.AddAttribute(31, "ChildContent", (RenderFragment)(kanban =>
                 {
                     kanban.OpenComponent<KanbanColumns>(32);

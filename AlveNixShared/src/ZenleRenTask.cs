@@ -62,7 +62,7 @@ namespace AlveNix.Shared
             }
             if (thisTask.CreatedDateTime != null)
             {
-                this.createdDateTime = ((DateTimeOffset)thisTask.CreatedDateTime.Value).LocalDateTime;
+                this.createdDateTime = thisTask.CreatedDateTime.Value.LocalDateTime;
             }
             if (thisTask.DueDateTime != null)
             {
@@ -74,7 +74,7 @@ namespace AlveNix.Shared
             this.isReminderOn = thisTask.IsReminderOn.GetValueOrDefault(false);
             if (thisTask.LastModifiedDateTime != null)
             {
-               this.lastModifiedDateTime = ((DateTimeOffset)thisTask.LastModifiedDateTime.Value).LocalDateTime;
+               this.lastModifiedDateTime = thisTask.LastModifiedDateTime.Value.LocalDateTime;
             }
             if (thisTask.ReminderDateTime != null)
             {
