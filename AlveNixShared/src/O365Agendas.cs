@@ -48,8 +48,7 @@ namespace AlveNix.Shared
             //* the alveNix folder
             //
             driveId = (await _graph.Me.Drive.GetAsync()).Id;
-            Microsoft.Graph.Models.DriveItem folder = await _graph.Drives[driveId].Items["root"].GetAsync();
-            Parent = folder;
+            Parent = await _graph.Drives[driveId].Items["root"].GetAsync();
             Root = Parent;
             var children = await _graph.Drives[driveId].Items["root"].Children.GetAsync();
 
@@ -67,8 +66,7 @@ namespace AlveNix.Shared
                     {"@microsoft.graph.conflictBehavior", "rename" }
                 }
                 };
-                folder = await _graph.Drives[driveId].Items["root"].Children.PostAsync(driveItem);
-                zenleRenFolder = folder;
+                zenleRenFolder = await _graph.Drives[driveId].Items["root"].Children.PostAsync(driveItem);
             }
             // Reread the children from whichever folder was found or just created.
             children = await _graph.Drives[driveId].Items[zenleRenFolder.Id].Children.GetAsync();
@@ -88,8 +86,7 @@ namespace AlveNix.Shared
                     {"@microsoft.graph.conflictBehavior", "rename" }
                 }
                 };
-                folder = await _graph.Drives[driveId].Items[zenleRenFolder.Id].Children.PostAsync(driveItem);
-                zenleRenAgendasFolder = folder;
+                zenleRenAgendasFolder = await _graph.Drives[driveId].Items[zenleRenFolder.Id].Children.PostAsync(driveItem);
             }
             children = await _graph.Drives[driveId].Items[zenleRenAgendasFolder.Id].Children.GetAsync();
 

@@ -30,9 +30,8 @@ namespace AlveNix.Shared
         /// </summary>
         public async Task PopulateAsync(Microsoft.Graph.GraphServiceClient _graph)
         {
-            User result = await _graph.Me
+            this.User = await _graph.Me
                 .GetAsync();
-            this.User = result;
             this.DisplayName = User.DisplayName;
             this.Email = User.Mail;
             this.JobTitle = User.JobTitle;
