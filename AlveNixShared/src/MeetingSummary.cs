@@ -41,7 +41,7 @@ namespace AlveNix.Shared
             emailMessage.AppendLine($"<p><strong>Meeting Location: </strong>{Encode(eventResponse.Location.DisplayName)}</p>");
 
             // Hours and Minutes of the stored Duration, so 90 minutes prints as "1 hours 30 minutes".
-            var meetingDuration = ((runningMeeting.Duration.Hours).ToString() + " hours " + runningMeeting.Duration.Minutes + " minutes");
+            var meetingDuration = runningMeeting.Duration.Hours + " hours " + runningMeeting.Duration.Minutes + " minutes";
 
             emailMessage.AppendLine($"<p><strong>Meeting Duration: </strong>{meetingDuration}</p>");
 
