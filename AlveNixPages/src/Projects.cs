@@ -316,11 +316,11 @@ namespace AlveNix.Pages
 
                 // The created group's Id becomes the plan owner, so the group must exist before
                 // the plan request is sent.
-                var q = await _graph.Groups
+                var createdGroup = await _graph.Groups
                     .PostAsync(g);
 
-                plantoUpdate.Owner = q.Id;
-                groups.Add(q);
+                plantoUpdate.Owner = createdGroup.Id;
+                groups.Add(createdGroup);
             }
             else
             {
