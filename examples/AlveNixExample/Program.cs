@@ -1,4 +1,4 @@
-// Runs the shared library's Graph jobs, in order, against the Graph base URL given as the first
+// Runs the shared library's Graph calls, in order, against the Graph base URL given as the first
 // argument (by default the stand-in's), for the event given as the second, and prints one line
 // for what each call returned.
 using AlveNix.Shared;

@@ -7,9 +7,9 @@ using Xunit;
 namespace AlveNix.Tests;
 
 /// <summary>
-/// The shared library's Graph jobs, each against a fresh stand-in.
+/// The shared library's Graph calls, each against a fresh stand-in.
 /// </summary>
-public class GraphJobTests
+public class GraphCallTests
 {
     private static IEnumerable<JsonNode> Children(StandInServer standIn, string parentId) =>
         standIn.Store.Array("driveItems").Where(i => (string)i["parentReference"]?["id"] == parentId);
